@@ -302,9 +302,11 @@ namespace txt_tool
                         fx += g.MeasureString(sTagData, fmChange, fSizeOrigin, oSF).Width;
                     }
 
-                    // Width of the pass just run. For example, x = 100 and a final fx of 160 give
-                    // 60, which the drawing pass then uses to offset the start.
-                    _TextWidth = fx - x;
+                    // Only the first pass starts at x, so its width is the one kept. For example,
+                    // x = 100 and a final fx of 160 give 60, which the drawing pass then uses to
+                    // offset the start.
+                    if (i == 1)
+                        _TextWidth = fx - x;
                     // Every pass after the first draws.
                     bDraw = true;
                     i += 1;
