@@ -78,7 +78,7 @@ namespace txt_tool
 
             // Typographic format drops the default padding, so segment widths add up exactly when
             // placed side by side.
-            oSF = StringFormat.GenericTypographic;
+            oSF = (StringFormat)StringFormat.GenericTypographic.Clone();
             bDraw = false;
             iMax = 1;
 
@@ -300,6 +300,7 @@ namespace txt_tool
                             g.DrawString(sTagData, fmChange, brush, fx, fy - fAscentFactor);
                         // adjust the text width for measurement
                         fx += g.MeasureString(sTagData, fmChange, fSizeOrigin, oSF).Width;
+                        fmChange.Dispose();
                     }
 
                     // Only the first pass starts at x, so its width is the one kept. For example,
@@ -319,6 +320,7 @@ namespace txt_tool
                 ProjectData.SetProjectError(ex);
                 ProjectData.ClearProjectError();
             }
+            oSF.Dispose();
         }
     }
 }

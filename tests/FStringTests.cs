@@ -47,6 +47,9 @@ public class FStringTests
         Assert.InRange(ink.Left, X - 1, X + 3);
         Assert.InRange(ink.Bottom, Y - 2, Y + 2);
         Assert.InRange(ink.Right, X + Width("Hm", Base) + 5, X + Width("HmHm", Base) + 8);
+        // Draw sets its own format flags on a copy, so the shared typographic format keeps its own.
+        Assert.Equal(StringFormatFlags.FitBlackBox | StringFormatFlags.LineLimit | StringFormatFlags.NoClip,
+            StringFormat.GenericTypographic.FormatFlags);
     }
 
     [Theory]
