@@ -196,7 +196,7 @@ namespace txt_tool
                         // New string to check for other commands
                         sText = sText.Substring(iSizeCloseTag + 2);
 
-                        switch (sTagFont.ToUpper() ?? "")
+                        switch (sTagFont.ToUpper())
                         {
                             case "SYM":
                                 {
@@ -204,7 +204,7 @@ namespace txt_tool
                                     // "#n" in the data is replaced by the single character with
                                     // code n.
                                     if (sTagData.IndexOf("#") > -1)
-                                        sTagData = Conversions.ToString(Strings.Chr(Conversions.ToInteger(sTagData.Substring(sTagData.IndexOf("#") + 1))));
+                                        sTagData = Strings.Chr(Conversions.ToInteger(sTagData.Substring(sTagData.IndexOf("#") + 1))).ToString();
                                     // symbol apply A_bit_extra - 10% of the cap height
                                     fy -= (float)(0.1 * g.MeasureString(sTagData, fmChange, fSizeOrigin, oSF).Height);
                                     break;
