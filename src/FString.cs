@@ -313,12 +313,10 @@ namespace txt_tool
                     i += 1;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Any parse or drawing error is swallowed. Segments already drawn stay, and
                 // _TextWidth keeps its previous value.
-                ProjectData.SetProjectError(ex);
-                ProjectData.ClearProjectError();
             }
             oSF.Dispose();
         }
