@@ -205,7 +205,7 @@ namespace txt_tool
                                     // code n.
                                     if (sTagData.IndexOf("#") > -1)
                                         sTagData = Strings.Chr(Conversions.ToInteger(sTagData.Substring(sTagData.IndexOf("#") + 1))).ToString();
-                                    // symbol apply A_bit_extra - 10% of the cap height
+                                    // symbol apply a bit extra - 10% of the cap height
                                     fy -= (float)(0.1 * g.MeasureString(sTagData, fmChange, fSizeOrigin, oSF).Height);
                                     break;
                                 }
